@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds a room name and joins that Photon room when asked.
+/// </summary>
+public class RoomJoiner : MonoBehaviour {
+
+    
+
+    public string RoomName { get; set; }
+
+    public void Join() { PhotonNetwork.JoinRoom(RoomName); }
+}
