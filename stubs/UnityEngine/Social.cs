@@ -1,0 +1,61 @@
+// Stand-in of the Unity engine: Social and UnityEngine.SocialPlatforms; by default a local platform whose user never signs in.
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser
+    {
+        bool authenticated { get; }
+        void Authenticate(Action<bool> callback);
+    }
+
+    public interface IScore
+    {
+        long value { get; }
+        string formattedValue { get; }
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void ReportScore(long score, string board, Action<bool> callback);
+        void ShowAchievementsUI();
+        void ShowLeaderboardUI();
+    }
+
+    internal class Local : ISocialPlatform, ILocalUser
+    {
+        public ILocalUser localUser { get { return this; } }
+        public bool authenticated { get { return false; } }
+        public void Authenticate(Action<bool> callback) { callback(false); }
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
+        public void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
+        public void ShowAchievementsUI() { }
+        public void ShowLeaderboardUI() { }
+    }
+}
+
+namespace UnityEngine
+{
+    using UnityEngine.SocialPlatforms;
+
+    public static class Social
+    {
+        private static ISocialPlatform active;
+
+        public static ISocialPlatform Active
+        {
+            get { return active ?? (active = new Local()); }
+            set { active = value; }
+        }
+
+        static Social() { Engine.Resetting += () => active = null; }
+
+        public static ILocalUser localUser { get { return Active.localUser; } }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
+        public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
+        public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
+        public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
+    }
+}
