@@ -531,11 +531,11 @@ public class GameManager : MonoBehaviour {
         BW.mMoney.text = money.ToString();
 
         int p = ApplyBladeValues(BW.mBlades[0], 0);
-        p = ApplyBladeValues(BW.mBlades[1], 1);
-        p = ApplyBladeValues(BW.mBlades[2], 2);
-        p = ApplyBladeValues(BW.mBlades[3], 3);
-        p = ApplyBladeValues(BW.mBlades[4], 4);
-        p = ApplyBladeValues(BW.mBlades[5], 5);
+        p += ApplyBladeValues(BW.mBlades[1], 1);
+        p += ApplyBladeValues(BW.mBlades[2], 2);
+        p += ApplyBladeValues(BW.mBlades[3], 3);
+        p += ApplyBladeValues(BW.mBlades[4], 4);
+        p += ApplyBladeValues(BW.mBlades[5], 5);
 
         if (p == 6)
         {

@@ -164,6 +164,7 @@ public class MainMenu : MonoBehaviour
 
     public void SetTournament()
     {
+        GameInfo.gGameMode = GameInfo.GameMode.Offline;
         GameManager.instance.arenaType = false;
         backState = 3;
     }

@@ -37,7 +37,11 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject g in objects.Where(g => g.scene != prefabs)) g.destroyed = true;
+            foreach (GameObject g in objects.Where(g => g.scene != prefabs))
+            {
+                g.destroyed = true;
+                foreach (Component c in g.components) c.destroyed = true;
+            }
             objects.RemoveAll(g => g.scene != prefabs);
             scenes.Clear();
             dontDestroy = new SceneData { name = "DontDestroyOnLoad", loaded = true };
