@@ -10,10 +10,7 @@ namespace Firebase.Messaging
         public string Token { get; internal set; }
     }
 
-    public class FirebaseNotification
-    {
-        public string Title, Body;
-    }
+    public class FirebaseNotification { }
 
     public class FirebaseMessage
     {

@@ -1,6 +1,5 @@
 // Stand-in of Google Mobile Ads (an ad service): no ad is fetched or drawn; each call prints what it does.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -15,13 +14,12 @@ namespace GoogleMobileAds.Api
     public class AdRequest
     {
         public const string TestDeviceSimulator = "SIMULATOR";
-        internal List<string> testDevices;
 
+        /// <summary>No ad is fetched, so the test devices are not kept.</summary>
         public class Builder
         {
-            private readonly List<string> devices = new List<string>();
-            public Builder AddTestDevice(string deviceId) { devices.Add(deviceId); return this; }
-            public AdRequest Build() { return new AdRequest { testDevices = devices }; }
+            public Builder AddTestDevice(string deviceId) { return this; }
+            public AdRequest Build() { return new AdRequest(); }
         }
     }
 

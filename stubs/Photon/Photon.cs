@@ -40,7 +40,7 @@ namespace ExitGames.Client.Photon
 [AttributeUsage(AttributeTargets.Method)]
 public sealed class PunRPC : Attribute { }
 
-public enum PhotonTargets { All, Others, MasterClient }
+public enum PhotonTargets { All, Others }
 
 public static class ErrorCode
 {
@@ -93,7 +93,6 @@ public class RoomInfo
 public class Room : RoomInfo
 {
     public new bool open { get { return isOpen; } set { isOpen = value; } }
-    public int MaxPlayers { get { return maxPlayers; } }
 }
 
 public class RoomOptions
@@ -115,7 +114,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.Others || target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient)
+        if (target == PhotonTargets.Others)
         {
             Debug.Log("PhotonNetwork: RPC " + methodName + " sent to the other players");
             return;

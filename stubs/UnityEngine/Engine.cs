@@ -85,7 +85,7 @@ namespace UnityEngine
 
         internal static void Awake(Component c)
         {
-            if (c is Behaviour b && !b.awoken)
+            if (c is MonoBehaviour b && !b.awoken)
             {
                 b.awoken = true;
                 Send(b, "Awake");
@@ -139,7 +139,7 @@ namespace UnityEngine
 
         private static List<Behaviour> Behaviours()
         {
-            return objects.Where(g => g.Live).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
+            return objects.Where(g => g.Live).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList<Behaviour>();
         }
 
         private static void Phase(string name)
@@ -253,17 +253,14 @@ namespace UnityEngine
             foreach (GameObject g in objects.Where(g => g.scene == scene && g.transform.parent == null).ToList()) AwakeTree(g);
         }
 
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
         {
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CloneTree(src, map);
             copy.name = src.name + "(Clone)";
-            if (position.HasValue)
-            {
-                copy.transform.position = position.Value;
-                copy.transform.rotation = rotation.Value;
-            }
+            copy.transform.position = position;
+            copy.transform.rotation = rotation;
             foreach (Component c in map.Values.OfType<Component>())
             {
                 for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)

@@ -79,8 +79,6 @@ namespace UnityEngine
             return AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, new Vector3(1, 0, 0)) * AngleAxis(e.z, Vector3.forward);
         }
 
-        public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
-
         public Vector3 eulerAngles
         {
             get
@@ -157,7 +155,6 @@ namespace UnityEngine
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color black { get { return new Color(0, 0, 0); } }
-        public static Color white { get { return new Color(1, 1, 1); } }
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
@@ -172,7 +169,6 @@ namespace UnityEngine
         private static System.Random rng = new System.Random();
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
     }
 
     public static class Time
@@ -181,7 +177,7 @@ namespace UnityEngine
         public static float deltaTime { get { return 0.02f; } }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, J = 106 }
+    public enum KeyCode { Escape = 27, J = 106 }
 
     public static class Input
     {
@@ -221,8 +217,7 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        private readonly Color[] pixels;
-        public Texture2D(int width, int height) { name = ""; pixels = new Color[width * height]; }
+        public Texture2D(int width, int height) { name = ""; }
         /// <summary>No renderer: the pixels read stay blank.</summary>
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
