@@ -81,7 +81,9 @@ public static class Commands
         else if (!b.interactable) Console.WriteLine(path + " is not interactable");
         else
         {
-            b.onClick.Invoke();
+            // As the engine's event system does, an exception in a listener is logged.
+            try { b.onClick.Invoke(); }
+            catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message); }
             EngineHost.Step();
         }
     }

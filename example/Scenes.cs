@@ -11,6 +11,8 @@ using UnityEngine.UI;
 public static class Scenes
 {
     static readonly string[] TopNames = { "Viper", "Thorn", "Cat", "Bull", "Drake", "Demon" };
+    const float Half = 20;
+    const float Drag = 40;
     static GameObject bladePrefab;
     static List<GameObject> bodies, spinners, colliders, elements;
 
@@ -74,7 +76,7 @@ public static class Scenes
     {
         Rigidbody r = g.AddComponent<Rigidbody>();
         r.mass = 10;
-        r.drag = 30;
+        r.drag = Drag;
         r.angularDrag = 5;
         r.isKinematic = true;
         SphereCollider low = g.AddComponent<SphereCollider>();
@@ -271,19 +273,19 @@ public static class Scenes
         return result;
     }
 
-    /// <summary>A floor 30 wide whose top is at y 1, a "Finish" frame just below its edge, and a flip trigger.</summary>
+    /// <summary>A floor 40 wide whose top is at y 1, a "Finish" frame just below its edge, and a flip trigger.</summary>
     static void Floor(Transform parent)
     {
         BoxCollider floor = Go("Floor", parent, true, "Respawn").AddComponent<BoxCollider>();
         floor.center = new Vector3(0, 0.5f, 0);
-        floor.size = new Vector3(30, 1, 30);
+        floor.size = new Vector3(2 * Half, 1, 2 * Half);
         for (int i = 0; i < 4; i++)
         {
             BoxCollider edge = Go("Edge" + i, parent, true, "Finish").AddComponent<BoxCollider>();
             bool alongX = i < 2;
             float side = i % 2 == 0 ? 1 : -1;
-            edge.center = alongX ? new Vector3(side * 25, 0.3f, 0) : new Vector3(0, 0.3f, side * 25);
-            edge.size = alongX ? new Vector3(20, 1, 70) : new Vector3(70, 1, 20);
+            edge.center = alongX ? new Vector3(side * (Half + 10), 0.3f, 0) : new Vector3(0, 0.3f, side * (Half + 10));
+            edge.size = alongX ? new Vector3(20, 1, 2 * Half + 40) : new Vector3(2 * Half + 40, 1, 20);
         }
         BoxCollider flip = Go("FlipZone", parent, true, "Respawn").AddComponent<BoxCollider>();
         flip.isTrigger = true;

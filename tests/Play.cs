@@ -70,7 +70,7 @@ public static class Play
     /// <summary>Puts a top just past the arena's edge, above the "Finish" colliders.</summary>
     public static void PushOff(BladeController top)
     {
-        top.transform.position = new Vector3(0, 0.9f, 20);
+        top.transform.position = new Vector3(0, 0.9f, 25);
         Do("wait 3");
     }
 
