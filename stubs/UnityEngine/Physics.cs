@@ -75,16 +75,14 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point, normal;
+        public Vector3 point;
     }
 
     public class Collision
     {
         public Collider collider;
         public Transform transform;
-        public GameObject gameObject;
-        public Rigidbody rigidbody;
-        public Vector3 relativeVelocity, impulse;
+        public Vector3 impulse;
         public ContactPoint[] contacts;
     }
 
@@ -133,7 +131,7 @@ namespace UnityEngine
                         continue;
                     }
                     Vector3 ja = Resolve(ra, rb, n, depth);
-                    Collision[] pair = { Describe(b, rb, ra, ja, -n, point), Describe(a, ra, rb, -ja, n, point) };
+                    Collision[] pair = { Describe(b, rb, ja, point), Describe(a, ra, -ja, point) };
                     nowTouching[key] = pair;
                     string message = touching.ContainsKey(key) ? "OnCollisionStay" : "OnCollisionEnter";
                     messages.Add(() => { Send(a, ra, message, pair[0]); Send(b, rb, message, pair[1]); });
@@ -159,14 +157,12 @@ namespace UnityEngine
         }
 
         /// <summary>What one side is told about the other: the other collider, its body and the push this side got.</summary>
-        private static Collision Describe(Collider other, Rigidbody otherBody, Rigidbody self, Vector3 impulse, Vector3 normal, Vector3 point)
+        private static Collision Describe(Collider other, Rigidbody otherBody, Vector3 impulse, Vector3 point)
         {
-            GameObject g = otherBody != null ? otherBody.gameObject : other.gameObject;
-            Vector3 v = (otherBody != null ? otherBody.velocity : Vector3.zero) - (self != null ? self.velocity : Vector3.zero);
             return new Collision
             {
-                collider = other, rigidbody = otherBody, gameObject = g, transform = g.transform, relativeVelocity = v, impulse = impulse,
-                contacts = new[] { new ContactPoint { point = point, normal = normal } }
+                collider = other, transform = (otherBody != null ? otherBody.gameObject : other.gameObject).transform, impulse = impulse,
+                contacts = new[] { new ContactPoint { point = point } }
             };
         }
 
