@@ -17,7 +17,7 @@ namespace UnityEngine
             public bool loaded;
         }
 
-        internal static int nextOrder, frame, building;
+        internal static int frame, building;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<SceneData> scenes = new List<SceneData>();
         internal static readonly SceneData prefabs = new SceneData { name = "Prefabs" };

@@ -39,7 +39,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object o)
         {
-            GameObject g = o as GameObject ?? (o as Component)?.gameObject;
+            GameObject g = o as GameObject;
             if (g != null && g.transform.parent == null) g.transform.SetScene(Engine.dontDestroy);
         }
     }
@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal Engine.SceneData scene;
-        internal readonly int order = Engine.nextOrder++;
         internal bool active = true;
         public string tag = "Untagged";
 
