@@ -367,6 +367,7 @@ public class BladeController : MonoBehaviour {
 	/// </summary>
 	private void showWin(bool f) {
 		//Pass to the function that shows the winning or losing messages
+		GameManager.instance.EndFight = true;
 		if(!GameManager.instance.noAds)
 		{
 			GameManager.instance.ShowIntertitial();

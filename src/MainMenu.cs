@@ -53,6 +53,7 @@ public class MainMenu : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         Pause.state = 0;
+        GameManager.instance.EndFight = false;
 
         Transform canvas = GameObject.Find("Canvas").transform;
 

@@ -73,6 +73,21 @@ public class FightTests
     }
 
     [Fact]
+    public void ADecidedFightStaysDecidedAndTheNextOnlineMatchStillEnds()
+    {
+        Play.Boot();
+        var (player, enemy) = Play.ArenaFight();
+        Play.PushOff(player);
+        Play.PushOff(enemy);
+        Assert.Equal("You Lose", Play.Text("Canvas/Result/Message"));
+        Assert.Equal((350, 0), (PlayerPrefs.GetInt("Money"), PlayerPrefs.GetInt("Arena")));
+
+        Play.Do("press Canvas/Result/Menu", "wait 0.5", "press Canvas/Menu/Multiplayer", "wait 1", "peer join Bob", "wait 0.5");
+        Play.PushOff(GameObject.FindGameObjectWithTag("Player").GetComponent<BladeController>());
+        Assert.True(Play.Active("Canvas/Result"));
+    }
+
+    [Fact]
     public void ContactsDamageBothTopsThenHealthZeroEndsTheFight()
     {
         Play.Boot();
