@@ -267,6 +267,7 @@ public static class Scenes
         sc.fireballButton = skills[0];
         sc.stunButton = skills[1];
         sc.shieldButton = skills[2];
+        foreach (Button b in skills) b.interactable = false;
         skills[0].onClick.AddListener(sc.SwitchFireUsage);
         skills[1].onClick.AddListener(sc.SwitchStunUsage);
         skills[2].onClick.AddListener(sc.SwitchShieldUsage);

@@ -153,7 +153,9 @@ namespace UnityEngine
 
         private static void Send(Collider c, Rigidbody body, string message, object arg)
         {
-            Engine.SendToObject(body != null ? body.gameObject : c.gameObject, message, arg);
+            GameObject target = body != null ? body.gameObject : c.gameObject;
+            // An object that an earlier message of the step deactivated is told nothing more.
+            if (target.Live) Engine.SendToObject(target, message, arg);
         }
 
         /// <summary>What one side is told about the other: the other collider, its body and the push this side got.</summary>
