@@ -121,6 +121,7 @@ public static class Commands
             case "leave": PhotonServer.Leave(w[2]); break;
             case "room": PhotonServer.MakeRoom(w[2], w[3] == "open"); break;
             case "spawn": PhotonServer.Spawn(w[2], w[3], new Vector3(F(w[4]), F(w[5]), F(w[6]))); break;
+            case "prop": PhotonServer.Property(w[2], w[3], int.Parse(w[4])); break;
             case "pose": PhotonServer.Pose(w[2], new Vector3(F(w[3]), F(w[4]), F(w[5]))); break;
             case "rpc":
                 if (!PhotonServer.Rpc(w[2], w[3], w.Skip(4).Select(x => (object)int.Parse(x)).ToArray())) Console.WriteLine("no view has the RPC " + w[3]);

@@ -137,6 +137,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 public static class PhotonNetwork
 {
     private static int lastViewId;
+    private static bool joining;
     internal static readonly List<Room> rooms = new List<Room>();
     public static bool connected { get; private set; }
     public static PhotonPlayer player { get; private set; }
@@ -153,6 +154,7 @@ public static class PhotonNetwork
     {
         connected = false;
         room = null;
+        joining = false;
         rooms.Clear();
         player = new PhotonPlayer("");
     }
@@ -189,12 +191,22 @@ public static class PhotonNetwork
 
     public static RoomInfo[] GetRoomList() { return rooms.Where(r => r != room).ToArray(); }
 
+    /// <summary>In a room, or already joining or creating one, the client takes no other room: an error, false and no callback.</summary>
+    private static bool Refused(string call)
+    {
+        if (room == null && !joining) return joining = true;
+        Debug.LogError("PhotonNetwork: " + call + " refused while the client is in a room or on its way into one");
+        return false;
+    }
+
     public static bool JoinRoom(string roomName)
     {
+        if (!Refused("JoinRoom")) return false;
         Later(() =>
         {
+            joining = false;
             Room r = rooms.FirstOrDefault(x => x.name == roomName);
-            if (room != null || r == null || !r.open || r.players.Count >= r.maxPlayers)
+            if (r == null || !r.open || r.players.Count >= r.maxPlayers)
             {
                 short code = r == null ? ErrorCode.GameDoesNotExist : r.open ? ErrorCode.GameFull : ErrorCode.GameClosed;
                 Callback("OnPhotonJoinRoomFailed", (object)new object[] { code, "Could not join " + roomName });
@@ -209,8 +221,10 @@ public static class PhotonNetwork
 
     public static bool CreateRoom(string roomName, RoomOptions options, TypedLobby lobby)
     {
+        if (!Refused("CreateRoom")) return false;
         Later(() =>
         {
+            joining = false;
             if (rooms.Any(x => x.name == roomName))
             {
                 Callback("OnPhotonCreateRoomFailed", (object)new object[] { ErrorCode.GameIdAlreadyExists, "A game with the name " + roomName + " already exists" });
@@ -304,13 +318,31 @@ public static class PhotonServer
     public static GameObject Spawn(string name, string prefabName, Vector3 position)
     {
         PhotonPlayer p = PhotonNetwork.otherPlayers.FirstOrDefault(x => x.name == name) ?? new PhotonPlayer(name);
-        return PhotonNetwork.Spawn(prefabName, position, Quaternion.identity, p);
+        GameObject g = PhotonNetwork.Spawn(prefabName, position, Quaternion.identity, p);
+        // The owner streams its pose from the first moment: the spawn pose is the copy's first one.
+        Send(g, position, Quaternion.identity);
+        return g;
     }
 
     public static void Pose(string name, Vector3 position)
     {
-        foreach (PhotonView v in Views(null).Where(v => v.owner.name == name))
-            Engine.SendToObject(v.gameObject, "OnPhotonSerializeView", new PhotonStream(false, position, v.transform.rotation), new PhotonMessageInfo());
+        foreach (PhotonView v in Views(null).Where(v => v.owner.name == name)) Send(v.gameObject, position, v.transform.rotation);
+    }
+
+    private static void Send(GameObject copy, Vector3 position, Quaternion rotation)
+    {
+        Engine.SendToObject(copy, "OnPhotonSerializeView", new PhotonStream(false, position, rotation), new PhotonMessageInfo());
+    }
+
+    /// <summary>Another player in the room sets a custom property of the local player; the server hands it on.</summary>
+    public static void Property(string name, string key, int value)
+    {
+        if (!PhotonNetwork.otherPlayers.Any(x => x.name == name))
+        {
+            Debug.Log("PhotonServer: " + name + " is not in the local room");
+            return;
+        }
+        PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { key, value } });
     }
 
     /// <summary>An RPC from another player: it runs on every view here that has that [PunRPC] method.</summary>
