@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 /// <summary>
@@ -164,6 +165,9 @@ public static class Scenes
         Press("Maps", menu, () => map.SetActive(true), () => menu.gameObject.SetActive(false));
         Press("Leaderboard", menu, mm.OpenLeaderBoard).interactable = false;
         Press("Achievements", menu, mm.OpenAchievement).interactable = false;
+        IAPButton noAds = Press("NoAds", menu).gameObject.AddComponent<IAPButton>();
+        noAds.productId = "noAdsPurchase";
+        noAds.onPurchaseComplete.AddListener(mm.Fulfill);
 
         mm.bladePos = Go("BladePos", vs).transform;
         mm.blade2Pos = Go("Blade2Pos", vs).transform;
