@@ -57,7 +57,7 @@ namespace GooglePlayGames
 
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {
-            callback(new LeaderboardScoreData { Id = leaderboardId, PlayerScore = new Score(scores.GetValueOrDefault(leaderboardId)) });
+            callback(new LeaderboardScoreData { PlayerScore = new Score(scores.GetValueOrDefault(leaderboardId)) });
         }
 
         public void ShowAchievementsUI()
@@ -72,8 +72,8 @@ namespace GooglePlayGames
 
         private class Score : IScore
         {
+            private readonly long value;
             public Score(long value) { this.value = value; }
-            public long value { get; }
             public string formattedValue { get { return value.ToString(); } }
         }
     }
@@ -87,7 +87,6 @@ namespace GooglePlayGames.BasicApi
 
     public class LeaderboardScoreData
     {
-        public string Id;
         public IScore PlayerScore;
     }
 }

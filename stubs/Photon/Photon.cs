@@ -192,7 +192,7 @@ public static class PhotonNetwork
     public static RoomInfo[] GetRoomList() { return rooms.Where(r => r != room).ToArray(); }
 
     /// <summary>In a room, or already joining or creating one, the client takes no other room: an error, false and no callback.</summary>
-    private static bool Refused(string call)
+    private static bool Accepted(string call)
     {
         if (room == null && !joining) return joining = true;
         Debug.LogError("PhotonNetwork: " + call + " refused while the client is in a room or on its way into one");
@@ -201,7 +201,7 @@ public static class PhotonNetwork
 
     public static bool JoinRoom(string roomName)
     {
-        if (!Refused("JoinRoom")) return false;
+        if (!Accepted("JoinRoom")) return false;
         Later(() =>
         {
             joining = false;
@@ -221,7 +221,7 @@ public static class PhotonNetwork
 
     public static bool CreateRoom(string roomName, RoomOptions options, TypedLobby lobby)
     {
-        if (!Refused("CreateRoom")) return false;
+        if (!Accepted("CreateRoom")) return false;
         Later(() =>
         {
             joining = false;

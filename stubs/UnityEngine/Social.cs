@@ -11,7 +11,6 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        long value { get; }
         string formattedValue { get; }
     }
 

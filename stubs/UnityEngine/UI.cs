@@ -34,18 +34,17 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public int pointerId;
         public Vector2 position;
     }
 
     public class StandaloneInputModule : MonoBehaviour
     {
-        public const int kMouseLeftId = -1, kMouseRightId = -2, kMouseMiddleId = -3;
+        public const int kMouseRightId = -2;
         protected Dictionary<int, PointerEventData> m_PointerData = new Dictionary<int, PointerEventData>();
 
         internal void Record(int id, Vector2 position)
         {
-            m_PointerData[id] = new PointerEventData { pointerId = id, position = position };
+            m_PointerData[id] = new PointerEventData { position = position };
         }
     }
 }

@@ -239,11 +239,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No renderer: Play only marks the effect as playing.</summary>
+    /// <summary>No renderer: Play shows nothing.</summary>
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class CharacterController : Component { }
