@@ -26,6 +26,8 @@ public class AndroidGameManager
 	 
     public void CaptureScreenshot()
     {
+        // A texture is not freed with its last reference, so the previous capture is destroyed.
+        Object.Destroy(mScreenImage);
         mScreenImage = new Texture2D(Screen.width, Screen.height);
         mScreenImage.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         mScreenImage.Apply();
@@ -93,13 +95,15 @@ public class AndroidGameManager
 
 	public void Authenticate()
 	{
-        // Returns early once signed in, so Activate and the sign-in request run at most once per
-        // signed-in session.
+        // Returns early once signed in or while a sign-in is pending, so Activate and the sign-in
+        // request run at most once per signed-in session.
         if (Authenticated || mAuthenticating)
         {
             Debug.LogWarning("Ignoring repeated call to Authenticate().");
             return;
         }
+
+        mAuthenticating = true;
 
         // Enable S&S log
         PlayGamesPlatform.DebugLogEnabled = true;
@@ -112,6 +116,7 @@ public class AndroidGameManager
         Social.localUser.Authenticate((bool success) => {
             // This callback runs after Activate, so localUser is the Play Games user. On success
             // it sets loginText and unlocks the GameManager buttons.
+            mAuthenticating = false;
             if (success) {
 				loginText = true;
 				Debug.Log("Login successful!");
@@ -208,20 +213,22 @@ public class AndroidGameManager
 		
 	}
 
-	public string GetScore()
+	/// <summary>
+	/// The scores load asynchronously, so the score is handed to callback once it has arrived.
+	/// </summary>
+	public void GetScore(System.Action<string> callback)
 	{
 		if (Authenticated)
 		{
-			string score = string.Empty;
 			// Asks for a single all-time public entry centred on the local player from
 			// LeaderBoard2.
 			PlayGamesPlatform.Instance.LoadScores(GameIds.LeaderBoard2, LeaderboardStart.PlayerCentered, 1, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime, (data) =>
             {
-				score = data.PlayerScore.formattedValue;
+				callback(data.PlayerScore.formattedValue);
 			});
-			return score;
+			return;
 		}
-		return string.Empty;
+		callback(string.Empty);
 	}
 
     /////////////////////////////////////////////////////////////////

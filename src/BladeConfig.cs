@@ -86,6 +86,15 @@ public class BladeConfig : MonoBehaviour
         mBodySelector.localEulerAngles = new Vector3(0, 0, 0);
         mWorkshop.SetUpBlade(mWorkshop.mBlades[mWorkshop.select]);
 
+        // The preview bars are hidden as in Save, so none is left over for the next visit.
+        foreach (Transform t in statList.GetChild(0))
+        {
+            t.gameObject.SetActive(false);
+        }
+        foreach (Transform t in statList.GetChild(1))
+        {
+            t.gameObject.SetActive(false);
+        }
         gameObject.SetActive(false);
 
     }
@@ -104,8 +113,7 @@ public class BladeConfig : MonoBehaviour
 	//method is called when a arrow button is pressed (left or right)
     public void ChangeSpinner(int i)
     {
-        // lastPart must be captured before ShowSpinner replaces child 0, because AlterStats
-        // compares the new part against it.
+        // lastPart keeps the part shown before ShowSpinner replaces child 0.
         lastPart = mSpinnerSelector.GetChild(0).GetComponent<PartStats>();
         mSpinnerSelector.localEulerAngles = new Vector3(0, 0, 0);
         selectedSpinner += i;//clockwise or anticlo
@@ -272,52 +280,60 @@ public class BladeConfig : MonoBehaviour
     /// <summary>
     /// Modify the stats displayed depending if they are increased or decreased. Stats values depend on this method.
     /// </summary>
-    /// <param name="pt">The current piece selected with the arrows</param>
-    /// <param name="oldPart">The old selected piece, it is used to spare part of the body that does not need modifications.</param>
+    /// <param name="pt">The current piece selected with the arrows. The totals read it from its selector, beside the other selector's piece.</param>
+    /// <param name="oldPart">The original of that piece. The totals take it out together with the other original.</param>
     private void AlterStats(PartStats pt, PartStats oldPart)
     {
-        // The previewed total is the saved total minus the original part plus the new part. For
-        // example, total 7, original spinner attack 2 and new attack 4 give 9. The direction
-        // compares the new part with lastPart, not with the original.
-        if (lastPart.Attack > pt.Attack)
+        // The previewed total is the saved total with the original body and spinner swapped for
+        // the ones shown now, so an earlier change of the other part stays in it. For example,
+        // total 7, original spinner attack 2 and new attack 4 give 9. The direction compares the
+        // previewed total with the saved one.
+        PartStats body = mBodySelector.GetChild(0).GetComponent<PartStats>();
+        PartStats spinner = mSpinnerSelector.GetChild(0).GetComponent<PartStats>();
+        int attack = originalPart.Attack - originalBody.Attack - originalSpinner.Attack + body.Attack + spinner.Attack;
+        int stamina = originalPart.Stamina - originalBody.Stamina - originalSpinner.Stamina + body.Stamina + spinner.Stamina;
+        int defense = originalPart.Defense - originalBody.Defense - originalSpinner.Defense + body.Defense + spinner.Defense;
+        int weight = originalPart.Weight - originalBody.Weight - originalSpinner.Weight + body.Weight + spinner.Weight;
+        int burst = originalPart.Burst - originalBody.Burst - originalSpinner.Burst + body.Burst + spinner.Burst;
+        if (originalPart.Attack > attack)
         {
-            IncreaseOrDecrease(true, originalPart.Attack, (originalPart.Attack - oldPart.Attack) + pt.Attack, 0);
+            IncreaseOrDecrease(true, originalPart.Attack, attack, 0);
         }
         else
         {
-            IncreaseOrDecrease(false, originalPart.Attack, (originalPart.Attack - oldPart.Attack) + pt.Attack, 0);
+            IncreaseOrDecrease(false, originalPart.Attack, attack, 0);
         }
-        if (lastPart.Stamina > pt.Stamina)
+        if (originalPart.Stamina > stamina)
         {
-            IncreaseOrDecrease(true, originalPart.Stamina, (originalPart.Stamina - oldPart.Stamina) + pt.Stamina, 1);
-        }
-        else
-        {
-            IncreaseOrDecrease(false, originalPart.Stamina, (originalPart.Stamina - oldPart.Stamina) + pt.Stamina, 1);
-        }
-        if (lastPart.Defense > pt.Defense)
-        {
-            IncreaseOrDecrease(true, originalPart.Defense, (originalPart.Defense - oldPart.Defense) + pt.Defense, 2);
+            IncreaseOrDecrease(true, originalPart.Stamina, stamina, 1);
         }
         else
         {
-            IncreaseOrDecrease(false, originalPart.Defense, (originalPart.Defense - oldPart.Defense) + pt.Defense, 2);
+            IncreaseOrDecrease(false, originalPart.Stamina, stamina, 1);
         }
-        if (lastPart.Weight > pt.Weight)
+        if (originalPart.Defense > defense)
         {
-            IncreaseOrDecrease(true, originalPart.Weight, (originalPart.Weight - oldPart.Weight) + pt.Weight, 3);
-        }
-        else
-        {
-            IncreaseOrDecrease(false, originalPart.Weight, (originalPart.Weight - oldPart.Weight) + pt.Weight, 3);
-        }
-        if (lastPart.Burst > pt.Burst)
-        {
-            IncreaseOrDecrease(true, originalPart.Burst, (originalPart.Burst - oldPart.Burst) + pt.Burst, 4);
+            IncreaseOrDecrease(true, originalPart.Defense, defense, 2);
         }
         else
         {
-            IncreaseOrDecrease(false, originalPart.Burst, (originalPart.Burst - oldPart.Burst) + pt.Burst, 4);
+            IncreaseOrDecrease(false, originalPart.Defense, defense, 2);
+        }
+        if (originalPart.Weight > weight)
+        {
+            IncreaseOrDecrease(true, originalPart.Weight, weight, 3);
+        }
+        else
+        {
+            IncreaseOrDecrease(false, originalPart.Weight, weight, 3);
+        }
+        if (originalPart.Burst > burst)
+        {
+            IncreaseOrDecrease(true, originalPart.Burst, burst, 4);
+        }
+        else
+        {
+            IncreaseOrDecrease(false, originalPart.Burst, burst, 4);
         }
     }
 

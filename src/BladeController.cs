@@ -30,7 +30,7 @@ public class BladeController : MonoBehaviour {
 	private bool flipped;
 	/// <summary>
 	/// Static, so it is shared by every blade. It counts defeated enemies until it reaches
-	/// GameManager.instance.Enemys and then resets to 0.
+	/// GameManager.instance.Enemys and then resets to 0. A loss resets it too.
 	/// </summary>
 	private static int kills = 0;
 
@@ -397,6 +397,7 @@ public class BladeController : MonoBehaviour {
 				PlayerPrefs.SetInt ("Arena", 0);
 			}
 			mUI.GetChild(4).GetChild(1).GetComponent<Text>().text = "You Lose";
+			kills = 0;
 			GameManager.instance.ChangeMoney(50);
 			if(!GameManager.instance.arenaType)//if it is a tournament
 			{

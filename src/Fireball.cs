@@ -8,13 +8,13 @@ public class Fireball : MonoBehaviour
 
 
     /// <summary>
-    /// Moves at a fixed 45 units per second along direction. A zero direction leaves the fireball
+    /// Moves at speed units per second along direction. A zero direction leaves the fireball
     /// at rest.
     /// </summary>
     void LateUpdate()
     {
         if (direction != Vector3.zero)
-            transform.position += direction * (45 * Time.deltaTime);
+            transform.position += direction * (speed * Time.deltaTime);
     }
 
     void OnCollisionEnter(Collision collision)

@@ -288,14 +288,17 @@ public class GameManager : MonoBehaviour {
 
         Debug.Log(Time.time);
 
-        // The flag is inverted: true hides the banner, false shows it.
-        if (!b)
-        {
-            bannerView.Show();
-        }
-        else
-        {
-            bannerView.Hide();
+        // The flag is inverted: true hides the banner, false shows it. With noAds there is no
+        // banner to show or hide.
+        if (!noAds) {
+            if (!b)
+            {
+                bannerView.Show();
+            }
+            else
+            {
+                bannerView.Hide();
+            }
         }
     }
 
@@ -639,8 +642,9 @@ public class GameManager : MonoBehaviour {
     }
 
     public void HandleInterstitialClosed(object sender, System.EventArgs args) {
-        // An interstitial is shown once, so a new one is requested after each close so the next
-        // call has an ad ready.
+        // An interstitial is shown once, so the closed one is destroyed and a new one is requested
+        // after each close so the next call has an ad ready.
+        intAd.Destroy();
         RequestInterstitial();
     }
 

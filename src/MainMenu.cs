@@ -176,8 +176,14 @@ public class MainMenu : MonoBehaviour
 
         GameInfo.gGameMode = GameInfo.GameMode.PvPMode;
         // Loading is added on top of the menu. It is made active so that objects created next
-        // belong to it.
+        // belong to it, once it has loaded on the next frame.
         SceneManager.LoadScene("Loading", LoadSceneMode.Additive);
+        StartCoroutine(ActivateLoading());
+    }
+
+    private IEnumerator ActivateLoading()
+    {
+        yield return null;
         SceneManager.SetActiveScene(SceneManager.GetSceneByName("Loading"));
     }
 

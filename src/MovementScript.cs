@@ -333,8 +333,7 @@ public class MovementScript : MonoBehaviour {
     private void SeekEnemy()
     {
 
-        // Requires enemy to be set; FindEnemy can leave it null if no other blade is picked in 20
-        // tries.
+        // Requires enemy to be set; the caller skips it while FindEnemy has picked no other blade.
         Vector3 dir = (enemy.position - transform.position).normalized;
 
         Vector3 v = dir * speed;
@@ -388,7 +387,8 @@ public class MovementScript : MonoBehaviour {
             if(enemy == null)
                 FindEnemy();
 
-            SeekEnemy();
+            if(enemy != null)
+                SeekEnemy();
         }
         else
         {

@@ -59,8 +59,8 @@ public class PUNMenu : Photon.PunBehaviour
 
         if (IsInRoom)
         {
-            // Runs every frame; CallLoadRace only acts on the master client and closes the room so
-            // no one else joins.
+            // Runs every frame; CallLoadRace only acts on the master client while the room is open
+            // and closes it, so the load is sent once and no one else joins.
             if (PhotonNetwork.playerList.Length == 2 && GameInfo.gGameMode == GameInfo.GameMode.PvPMode)
             {
                 CallLoadRace();
@@ -141,15 +141,17 @@ public class PUNMenu : Photon.PunBehaviour
     {
         bool b = false;
 
-        // Tries to join every open room listed, not just the first.
+        // Joins the first open room of this mode's size, which is how CreateGame tells the modes
+        // apart.
         foreach (RoomInfo room in PhotonNetwork.GetRoomList())
         {
-            if(!room.open)
+            if(!room.open || room.maxPlayers != (GameInfo.gGameMode == GameInfo.GameMode.Player4Mode ? 4 : 2))
                 continue;
 
             PhotonNetwork.JoinRoom(room.name);
 
             b = true;
+            break;
         }
 
         // With no open room listed, this client becomes host.
@@ -209,8 +211,9 @@ public class PUNMenu : Photon.PunBehaviour
 
     public override void OnJoinedRoom()
     {
-        // Every joiner starts with id 0; the master then renumbers everyone in list order.
-        SetCustomProperties(PhotonNetwork.player, 0);
+        // The creator starts with id 0; the master numbers every joiner in list order.
+        if (PhotonNetwork.isMasterClient)
+            SetCustomProperties(PhotonNetwork.player, 0);
 
         IsInRoom = true;
 
@@ -224,7 +227,9 @@ public class PUNMenu : Photon.PunBehaviour
 
     public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg)
     {
-        Debug.Log("Failed Join Room + " + PhotonNetwork.room.name);
+        // No room was joined, so this client hosts one instead.
+        Debug.Log("Failed Join Room + " + codeAndMsg[1]);
+        CreateGame();
     }
 
     public override void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
@@ -284,7 +289,7 @@ public class PUNMenu : Photon.PunBehaviour
 
     public void CallLoadRace()
     {
-        if (PhotonNetwork.isMasterClient)
+        if (PhotonNetwork.isMasterClient && PhotonNetwork.room.open)
         {
             PhotonNetwork.room.open = false;
 

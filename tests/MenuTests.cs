@@ -143,11 +143,18 @@ public class MenuTests
 
         Play.Do("press Canvas/Config/SpinnerRight");
         Assert.False(Play.Interactable("Canvas/Config/Save"));
-        Play.Do("press Canvas/Config/SpinnerLeft", "press Canvas/Config/SpinnerLeft", "press Canvas/Config/SpinnerLeft");
+        // Back from spinner 2 (attack 6) to spinner 1 (attack 5) is still a gain over the saved 4.
+        Play.Do("press Canvas/Config/SpinnerLeft");
+        Assert.Equal((0.4f, 0.5f), (Play.Fill("Canvas/Config/Stats/Main/Bar0"), Play.Fill("Canvas/Config/Stats/Gain/Bar0")));
+        Assert.True(Play.Active("Canvas/Config/Stats/Gain/Bar0") && !Play.Active("Canvas/Config/Stats/Loss/Bar0"));
+        Play.Do("press Canvas/Config/SpinnerLeft", "press Canvas/Config/SpinnerLeft");
         Assert.Same(Play.Workshop.mSpinner[5], Play.Get<BladeConfig>("Canvas/Config").mSpinnerSelector.GetChild(0));
         Assert.False(Play.Interactable("Canvas/Config/Save"));
         Play.Do("press Canvas/Config/BodyRight");
         Assert.Same(Play.Workshop.mBody[1], Play.Get<BladeConfig>("Canvas/Config").mBodySelector.GetChild(0));
+        // Body 1 and spinner 4 each add 1 attack: the preview keeps both changes.
+        Play.Do("press Canvas/Config/SpinnerLeft");
+        Assert.Equal(0.5f, Play.Fill("Canvas/Config/Stats/Gain/Bar0"), 3);
     }
 
     [Fact]
@@ -167,6 +174,8 @@ public class MenuTests
         Assert.True(Play.Active("Canvas/Arcade") && !Play.Active("Canvas/Config"));
         Assert.Same(w.mBody[0], w.SelectedBlade.GetChild(0).GetChild(0));
         Assert.True(w.mBody[0].gameObject.activeInHierarchy);
+        Play.Do("press Canvas/Arcade/Customize");
+        Assert.DoesNotContain(new[] { "Gain", "Loss" }.SelectMany(k => Enumerable.Range(0, 5).Select(i => "Canvas/Config/Stats/" + k + "/Bar" + i)), Play.Active);
     }
 
     [Fact]

@@ -12,6 +12,7 @@ public class OnlineTests
         Play.Boot();
         Play.Do("press Canvas/Menu/Multiplayer", "wait 1");
         Assert.True(SceneManager.GetSceneByName("Loading").isLoaded && SceneManager.GetSceneByName("Menu").isLoaded);
+        Assert.Equal("Loading", SceneManager.GetActiveScene().name);
         Assert.Equal(GameInfo.GameMode.PvPMode, GameInfo.gGameMode);
         Assert.Equal("SlitheryRoom", PhotonNetwork.room.name);
         Assert.True(PhotonNetwork.isMasterClient);
@@ -32,11 +33,22 @@ public class OnlineTests
         Assert.Equal("SlitheryRoom1", PhotonNetwork.room.name);
 
         Play.Boot();
-        Play.Do("peer room Alice open", "press Canvas/Menu/Multiplayer", "wait 1");
+        Play.Do("peer room Alice open", "press Canvas/Menu/Multiplayer");
+        for (int i = 0; i < 100 && PhotonNetwork.room == null; i++) Play.Do("wait 0.02");
+        // Alice, the master, numbers the joiner before its join callback has run.
+        Play.Do("peer prop Alice playerid 1", "wait 1");
         Assert.Equal("Alice", PhotonNetwork.room.name);
         Assert.False(PhotonNetwork.isMasterClient);
+        Assert.Equal(1, PhotonNetwork.player.customProperties["playerid"]);
         Play.Do("peer rpc Alice LoadRace 0", "wait 0.1");
         Assert.True(SceneManager.GetSceneByName("game1on1").isLoaded);
+
+        // Alice's room closes between the room list and the join: this client hosts instead.
+        Play.Boot();
+        Play.Do("peer room Alice open", "press Canvas/Menu/Multiplayer");
+        for (int i = 0; i < 100 && !PhotonNetwork.connected; i++) Play.Do("wait 0.02");
+        Play.Do("wait 0.02", "wait 0.02", "peer room Alice closed", "wait 1");
+        Assert.Equal("SlitheryRoom", PhotonNetwork.room.name);
     }
 
     [Fact]

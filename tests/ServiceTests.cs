@@ -30,7 +30,10 @@ public class ServiceTests
 
         games.PostToLeaderboard(10);
         games.PostToLeaderboard2(42);
-        Assert.Equal("42", games.GetScore());
+        string score = null;
+        games.GetScore(s => score = s);
+        Play.Do("wait 0.02");
+        Assert.Equal("42", score);
         Assert.Contains("Leaderboards: " + GameIds.LeaderBoard + " 10, " + GameIds.LeaderBoard2 + " 42", Play.Do("press Canvas/Menu/Leaderboard"));
 
         games.SignOut();
@@ -39,7 +42,8 @@ public class ServiceTests
         games.IncrementAchievement("steps", 3);
         games.FlushAchievements();
         games.PostToLeaderboard(99);
-        Assert.Equal("", games.GetScore());
+        games.GetScore(s => score = s);
+        Assert.Equal("", score);
         Assert.Equal("", Play.Do("press Canvas/Menu/Achievements"));
 
         games.Authenticate();
@@ -71,7 +75,8 @@ public class ServiceTests
         GameManager.instance.ShowBanner(true);
         Assert.EndsWith("Ads: banner hidden", Play.Log.Trim());
 
-        GameManager.instance.noAds = true;
+        Play.Get<MainMenu>("Canvas").Fulfill(new Product());
+        Assert.DoesNotContain("banner shown", Play.Do("press Canvas/Menu/Multiplayer", "press LoadingCanvas/Back"));
         var (player, enemy) = Play.ArenaFight();
         Play.PushOff(enemy);
         Assert.Equal("You Win", Play.Text("Canvas/Result/Message"));

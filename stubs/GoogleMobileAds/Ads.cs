@@ -58,5 +58,8 @@ namespace GoogleMobileAds.Api
             Debug.Log("Ads: interstitial shown");
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Releases the ad: it is not shown any more.</summary>
+        public void Destroy() { loaded = false; }
     }
 }

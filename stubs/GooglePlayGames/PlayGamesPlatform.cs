@@ -1,4 +1,4 @@
-// Stand-in of Google Play Games (a sign-in service): a local player signs in at once; achievements, increments and scores are kept in memory.
+// Stand-in of Google Play Games (a sign-in service): a local player signs in at once; achievements, increments and scores are kept in memory; loaded scores arrive on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,7 +57,9 @@ namespace GooglePlayGames
 
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {
-            callback(new LeaderboardScoreData { PlayerScore = new Score(scores.GetValueOrDefault(leaderboardId)) });
+            // As from the server, the scores arrive on a later frame.
+            long score = scores.GetValueOrDefault(leaderboardId);
+            Engine.later.Add(() => callback(new LeaderboardScoreData { PlayerScore = new Score(score) }));
         }
 
         public void ShowAchievementsUI()

@@ -86,7 +86,7 @@ public class RoomInfo
     public string name;
     protected bool isOpen = true;
     public bool open { get { return isOpen; } }
-    internal int maxPlayers = 2;
+    public int maxPlayers = 2;
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
 }
 

@@ -150,6 +150,9 @@ namespace UnityEngine
 
         internal static void Step()
         {
+            // What the host asked between frames (a tap's scene load or Destroy) is done as at the
+            // end of the frame it belongs to, before this one starts.
+            EndOfFrame();
             frame++;
             Time.time += Time.deltaTime;
             keysDown.UnionWith(keysNext);

@@ -19,6 +19,8 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int buildIndex) { Engine.RequestLoad(null, buildIndex, false); }
         public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single) { Engine.RequestLoad(name, -1, mode == LoadSceneMode.Additive); }
 
+        public static Scene GetActiveScene() { return new Scene(Engine.active); }
+
         public static Scene GetSceneByName(string name)
         {
             return new Scene(Engine.scenes.FirstOrDefault(s => s.name == name && s != Engine.dontDestroy));
