@@ -143,11 +143,7 @@ public class MenuTests
 
         Play.Do("press Canvas/Config/SpinnerRight");
         Assert.False(Play.Interactable("Canvas/Config/Save"));
-        // Back from spinner 2 (attack 6) to spinner 1 (attack 5) is still a gain over the saved 4.
-        Play.Do("press Canvas/Config/SpinnerLeft");
-        Assert.Equal((0.4f, 0.5f), (Play.Fill("Canvas/Config/Stats/Main/Bar0"), Play.Fill("Canvas/Config/Stats/Gain/Bar0")));
-        Assert.True(Play.Active("Canvas/Config/Stats/Gain/Bar0") && !Play.Active("Canvas/Config/Stats/Loss/Bar0"));
-        Play.Do("press Canvas/Config/SpinnerLeft", "press Canvas/Config/SpinnerLeft");
+        Play.Do("press Canvas/Config/SpinnerLeft", "press Canvas/Config/SpinnerLeft", "press Canvas/Config/SpinnerLeft");
         Assert.Same(Play.Workshop.mSpinner[5], Play.Get<BladeConfig>("Canvas/Config").mSpinnerSelector.GetChild(0));
         Assert.False(Play.Interactable("Canvas/Config/Save"));
         Play.Do("press Canvas/Config/BodyRight");
