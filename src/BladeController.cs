@@ -209,9 +209,9 @@ public class BladeController : MonoBehaviour {
 				}
 
 				if(player)
-					mUI.GetChild(5).GetChild(1).GetComponent<Image>().fillAmount = (float) energy * 0.012f;
+					mUI.GetChild(5).GetChild(1).GetComponent<Image>().fillAmount = energy * 0.012f;
 				else
-					mUI.GetChild(6).GetChild(1).GetComponent<Image>().fillAmount = (float) energy * 0.012f;
+					mUI.GetChild(6).GetChild(1).GetComponent<Image>().fillAmount = energy * 0.012f;
 			}
 		}
 		
@@ -289,9 +289,9 @@ public class BladeController : MonoBehaviour {
 		
 		// 100 health fills the bar.
 		if(player)
-            mUI.GetChild(5).GetChild(0).GetComponent<Image>().fillAmount = (float)health * 0.01f;
+            mUI.GetChild(5).GetChild(0).GetComponent<Image>().fillAmount = health * 0.01f;
 		else
-            mUI.GetChild(6).GetChild(0).GetComponent<Image>().fillAmount = (float)health * 0.01f;
+            mUI.GetChild(6).GetChild(0).GetComponent<Image>().fillAmount = health * 0.01f;
 		if(health <= 0)
 		{
             EndGame();

@@ -302,18 +302,17 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    public void TournamentPreload(Blade cd) {
+    public void TournamentPreload(Blade opponent) {
         BladeWorkshop BW = GameObject.Find("Canvas").transform.GetChild(3).GetComponent<BladeWorkshop>();
         Blade b = BW.mBlades[BW.select];
         Debug.Log(BW.mBlades[BW.select].spinner);
         mBlades.Clear();
         mBlades.Add(b);
         
-        Blade e = cd;
         // The opponent is marked eliminated before the fight, so it already shows red on the next
         // listing.
-        cd.eliminated = true;
-        mBlades.Add(e);
+        opponent.eliminated = true;
+        mBlades.Add(opponent);
 
         // false marks a tournament fight. ArcadePreload and FinishTournament set it back to true.
         arenaType = false;

@@ -255,7 +255,7 @@ public class MovementScript : MonoBehaviour {
         else
         {
             // Reset to 0 here is followed by the increment below, so the next cycle starts at 1.
-            jumps = 0; ;
+            jumps = 0;
         }
 
         jumps++;
@@ -317,7 +317,7 @@ public class MovementScript : MonoBehaviour {
         }
         else
         {
-            jumps = 0;;
+            jumps = 0;
         }
 
         jumps++;

@@ -20,9 +20,7 @@ public class NetworkCar : Photon.PunBehaviour
     {
         if (!photonView.isMine)
         {
-            Vector3 euler = correctPlayerPos;
-
-            transform.position = Vector3.Lerp(transform.position, euler, Time.deltaTime * 4f);
+            transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 4f);
 
             transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 4f);
         }
