@@ -81,9 +81,9 @@ public class BladeConfig : MonoBehaviour
         // body and spinner.
         mWorkshop.gameObject.SetActive(true);
 
-        mSelectedBlade.localEulerAngles = new Vector3(0, 0, 0);
-        mSpinnerSelector.localEulerAngles = new Vector3(0, 0, 0);
-        mBodySelector.localEulerAngles = new Vector3(0, 0, 0);
+        mSelectedBlade.localEulerAngles = Vector3.zero;
+        mSpinnerSelector.localEulerAngles = Vector3.zero;
+        mBodySelector.localEulerAngles = Vector3.zero;
         mWorkshop.SetUpBlade(mWorkshop.mBlades[mWorkshop.select]);
 
         // The preview bars are hidden as in Save, so none is left over for the next visit.
@@ -115,7 +115,7 @@ public class BladeConfig : MonoBehaviour
     {
         // lastPart keeps the part shown before ShowSpinner replaces child 0.
         lastPart = mSpinnerSelector.GetChild(0).GetComponent<PartStats>();
-        mSpinnerSelector.localEulerAngles = new Vector3(0, 0, 0);
+        mSpinnerSelector.localEulerAngles = Vector3.zero;
         selectedSpinner += i;//clockwise or anticlo
         // Wraps the index around for steps of ±1. With 5 blades, 4+1 gives 0 and 0-1 gives 4. The
         // bound is mBlades.Length, so mSpinner needs at least that many entries.
@@ -145,7 +145,7 @@ public class BladeConfig : MonoBehaviour
             mSpinnerSelector.GetChild(0).parent = null;
         }
         mWorkshop.mSpinner[selectedSpinner].parent = mSpinnerSelector;
-        mWorkshop.mSpinner[selectedSpinner].localPosition = new Vector3(0, 0, 0);
+        mWorkshop.mSpinner[selectedSpinner].localPosition = Vector3.zero;
         mWorkshop.mSpinner[selectedSpinner].gameObject.SetActive(true);
         mSpinnerSelector.localEulerAngles = new Vector3(-75, 0, 0);
         // Purchase state for both parts is read from mBlades at the body and spinner indices.
@@ -171,7 +171,7 @@ public class BladeConfig : MonoBehaviour
 			mBodySelector.GetChild(0).parent = null;
 		}
         mWorkshop.mBody[selectedBody].parent = mBodySelector;
-        mWorkshop.mBody[selectedBody].localPosition = new Vector3(0, 0, 0);
+        mWorkshop.mBody[selectedBody].localPosition = Vector3.zero;
         mWorkshop.mBody[selectedBody].gameObject.SetActive(true);
         mBodySelector.localEulerAngles = new Vector3(-60, 0, 0);
         SwitchSave(mWorkshop.mBlades[selectedBody].purchased, mWorkshop.mBlades[selectedSpinner].purchased);
@@ -185,7 +185,7 @@ public class BladeConfig : MonoBehaviour
     public void ChangeBody(int i)
     {
         lastPart = mBodySelector.GetChild(0).GetComponent<PartStats>();
-        mBodySelector.localEulerAngles = new Vector3(0, 0, 0);
+        mBodySelector.localEulerAngles = Vector3.zero;
         selectedBody += i;
         if (selectedBody == mWorkshop.mBlades.Length)
         {
@@ -204,9 +204,9 @@ public class BladeConfig : MonoBehaviour
     /// </summary>
     public void Save()
     {
-        mSelectedBlade.localEulerAngles = new Vector3(0, 0, 0);
-        mSpinnerSelector.localEulerAngles = new Vector3(0, 0, 0);
-        mBodySelector.localEulerAngles = new Vector3(0, 0, 0);
+        mSelectedBlade.localEulerAngles = Vector3.zero;
+        mSpinnerSelector.localEulerAngles = Vector3.zero;
+        mBodySelector.localEulerAngles = Vector3.zero;
 
         mWorkshop.mBlades[mWorkshop.select].body = selectedBody;
         mWorkshop.mBlades[mWorkshop.select].spinner = selectedSpinner;

@@ -197,15 +197,15 @@ public class BladeController : MonoBehaviour {
 		while(true)
 		{
 			yield return new WaitForSeconds(1f);
-			// Energy grows by Burst each second, capped at 100. With the 0.012 factor the bar is
-			// already full at about 84 energy.
-			if (energy > 100) {
-				energy = 100;
+			// Energy grows by Burst each second, capped at maxEnergy (100). With the 0.012 factor the
+			// bar is already full at about 84 energy.
+			if (energy > maxEnergy) {
+				energy = maxEnergy;
 			}
 			else{
 				energy += Burst;
-				if (energy > 100) {
-					energy = 100;
+				if (energy > maxEnergy) {
+					energy = maxEnergy;
 				}
 
 				if(player)

@@ -105,7 +105,7 @@ public class BladeWorkshop : MonoBehaviour
         spirit.localScale = new Vector3(0.26f, 0.26f, 0.26f);
 
 
-        SelectedBlade.GetChild(0).localScale = new Vector3(1, 1, 1);
+        SelectedBlade.GetChild(0).localScale = Vector3.one;
 
         mTitle.text = b.name;
 
