@@ -578,13 +578,13 @@ public class GameManager : MonoBehaviour {
         MC.purchasedMaps[2] = PlayerPrefs.GetInt("Map3");
         MC.purchasedMaps[3] = PlayerPrefs.GetInt("Map4");
         MC.purchasedMaps[4] = PlayerPrefs.GetInt("Map5");
-        int intt = 0;
+        int ownedMaps = 0;
         foreach (int i in MC.purchasedMaps) {
-            intt += i;
+            ownedMaps += i;
         }
 
         // When each flag is 0 or 1, a sum of 5 means all five maps are owned.
-        if (intt == 5) {
+        if (ownedMaps == 5) {
             AndroidGameManager.Instance.UnlockAchievement(GameIds.Achiev2);
         }
     }
@@ -596,10 +596,9 @@ public class GameManager : MonoBehaviour {
         PlayerPrefs.SetInt("Bladeo" + i, b.purchased);
     }
 
-    public void SaveMapValue(int a, int b) {
-        // b is the zero-based map index and a is the stored flag. For example, b = 0 writes
-        // "Map1".
-        PlayerPrefs.SetInt("Map" + (b + 1), a);
+    public void SaveMapValue(int purchased, int map) {
+        // map is the zero-based map index. For example, map 0 writes "Map1".
+        PlayerPrefs.SetInt("Map" + (map + 1), purchased);
     }
 
     public void ChangeMoney(int i) {
@@ -625,8 +624,8 @@ public class GameManager : MonoBehaviour {
     private void RequestBanner() {
         string adUnitId = GameIds.AdmobBanner;
         bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Bottom);
-        AdRequest request1 = new AdRequest.Builder().AddTestDevice(AdRequest.TestDeviceSimulator).AddTestDevice("YOUR_TEST_DEVICE_ID").Build();
-        bannerView.LoadAd(request1);
+        AdRequest request = new AdRequest.Builder().AddTestDevice(AdRequest.TestDeviceSimulator).AddTestDevice("YOUR_TEST_DEVICE_ID").Build();
+        bannerView.LoadAd(request);
         // The banner is loaded hidden. It is shown by ArcadePreload, SetupTournamentNextFight or
         // ShowBanner(false).
         bannerView.Hide();

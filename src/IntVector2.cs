@@ -5,10 +5,10 @@ public struct IntVector2
 {
     public int x, y;
 
-    public IntVector2(int s, int b)
+    public IntVector2(int x, int y)
     {
-        x = s;
-        y = b;
+        this.x = x;
+        this.y = y;
     }
 
     /// <summary>

@@ -12,22 +12,22 @@ public class PUNMenu : Photon.PunBehaviour
 {
 
     public static bool IsCreater = false;
-    private static PUNMenu Instant;
+    private static PUNMenu instance;
     List<RoomJoiner> rooms = new List<RoomJoiner>();
     string RoomName = "SlitheryRoom";
     public static bool IsInRoom = false;
 
     void Awake()
     {
-        if (Instant == null)
+        if (instance == null)
         {
-            Instant = this;
+            instance = this;
         }
     }
 
     public static PUNMenu GetInstante()
     {
-        return Instant;
+        return instance;
     }
 
     // Use this for initialization
@@ -139,7 +139,7 @@ public class PUNMenu : Photon.PunBehaviour
 
     public override void OnReceivedRoomListUpdate()
     {
-        bool b = false;
+        bool joined = false;
 
         // Joins the first open room of this mode's size, which is how CreateGame tells the modes
         // apart.
@@ -150,12 +150,12 @@ public class PUNMenu : Photon.PunBehaviour
 
             PhotonNetwork.JoinRoom(room.name);
 
-            b = true;
+            joined = true;
             break;
         }
 
         // With no open room listed, this client becomes host.
-        if(!b)
+        if(!joined)
             CreateGame();
 
     }
