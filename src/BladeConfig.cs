@@ -340,17 +340,17 @@ public class BladeConfig : MonoBehaviour
     /// <summary>
     /// Used to show the stats, if they are increased, it does a preview in green showing the hypothetic stat
     /// </summary>
-    /// <param name="b">Is the stat increased?</param>
+    /// <param name="decreased">Is the stat decreased?</param>
     /// <param name="original">The original value of the stat</param>
     /// <param name="value">The modified value of the stat.</param>
     /// <param name="bar">The index of the stat depending on attack, stamina, defense, weight, burst</param>
-    private void IncreaseOrDecrease(bool b, float original, float value, int bar)
+    private void IncreaseOrDecrease(bool decreased, float original, float value, int bar)
     {   
-	Debug.Log(original + "   " + value + "    " + b);
-        // When b is true, the main bar moves to the new value and child 1 shows the original
-        // behind it. When b is false, the main bar keeps the original and child 0 shows the new
-        // value. Only one of children 0 and 1 is visible per stat.
-        if (b)
+	Debug.Log(original + "   " + value + "    " + decreased);
+        // When decreased, the main bar moves to the new value and child 1 shows the original
+        // behind it. Otherwise the main bar keeps the original and child 0 shows the new value.
+        // Only one of children 0 and 1 is visible per stat.
+        if (decreased)
         {
 			statList.GetChild(2).GetChild(bar).GetComponent<Image>().fillAmount = Mathf.Clamp(value / 10, 0f, 1f);
             statList.GetChild(1).GetChild(bar).GetComponent<Image>().fillAmount = Mathf.Clamp(original / 10, 0f, 1f);
@@ -369,12 +369,12 @@ public class BladeConfig : MonoBehaviour
     /// <summary>
     /// Enables the save button only when both the selected body and the selected spinner are purchased
     /// </summary>
-    /// <param name="i">Value of the purchased body, it will be obligatory 1.</param>
-    /// <param name="f">Value of the purchased spinner, it will be obligatory 1</param>
-    private void SwitchSave(int i, int f)
+    /// <param name="bodyPurchased">Value of the purchased body, it will be obligatory 1.</param>
+    /// <param name="spinnerPurchased">Value of the purchased spinner, it will be obligatory 1</param>
+    private void SwitchSave(int bodyPurchased, int spinnerPurchased)
     {
         // A purchased value of exactly 1 counts as bought. Any other value disables saving.
-        if (i == 1 && f == 1)
+        if (bodyPurchased == 1 && spinnerPurchased == 1)
         {
             SaveButton.interactable = true;
         }

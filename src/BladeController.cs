@@ -67,14 +67,14 @@ public class BladeController : MonoBehaviour {
 	/// Sums the three parts with no base value, unlike the workshop display, which starts each stat
 	/// at 1.
 	/// </summary>
-	public void SetStats(PartStats pt, PartStats pt2, PartStats pt3)
+	public void SetStats(PartStats body, PartStats spinner, PartStats colliderPart)
 	{
 		//this is used to set the stats of the new or old AI
-		Attack = pt.Attack + pt2.Attack + pt3.Attack;
-		Stamina = pt.Stamina + pt2.Stamina + pt3.Stamina;
-		Defense = pt.Defense + pt2.Defense + pt3.Defense;
-		Weight = pt.Weight + pt2.Weight + pt3.Weight;
-		Burst = pt.Burst + pt2.Burst + pt3.Burst;
+		Attack = body.Attack + spinner.Attack + colliderPart.Attack;
+		Stamina = body.Stamina + spinner.Stamina + colliderPart.Stamina;
+		Defense = body.Defense + spinner.Defense + colliderPart.Defense;
+		Weight = body.Weight + spinner.Weight + colliderPart.Weight;
+		Burst = body.Burst + spinner.Burst + colliderPart.Burst;
 	}
 
 	void OnCollisionEnter(Collision collision) {
@@ -365,7 +365,7 @@ public class BladeController : MonoBehaviour {
 	/// Canvas child 4 is the result panel. Its child 3 is shown on a win and child 2 on a loss. A
 	/// win pays 150 coins and a loss pays 50.
 	/// </summary>
-	private void showWin(bool f) {
+	private void showWin(bool won) {
 		//Pass to the function that shows the winning or losing messages
 		GameManager.instance.EndFight = true;
 		if(!GameManager.instance.noAds)
@@ -373,7 +373,7 @@ public class BladeController : MonoBehaviour {
 			GameManager.instance.ShowIntertitial();
 		}
 		mUI.GetChild (4).gameObject.SetActive (true);
-		if(f)
+		if(won)
 		{
 			mUI.GetChild(4).GetChild(1).GetComponent<Text>().text = "You Win";
 			mUI.GetChild(4).GetChild(3).gameObject.SetActive(true);

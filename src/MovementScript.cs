@@ -348,17 +348,17 @@ public class MovementScript : MonoBehaviour {
     /// </summary>
     private void FindEnemy()
     {
-        Transform g = GameObject.Find("Blades").transform;
+        Transform blades = GameObject.Find("Blades").transform;
 
         int loop = 0;
         int rand = 0;
 
         while(enemy == null && loop != 20)
         {
-            rand = Random.Range(0, g.childCount);
-            if(g.GetChild(rand) != transform )
+            rand = Random.Range(0, blades.childCount);
+            if(blades.GetChild(rand) != transform )
             {
-                enemy = g.GetChild(rand);
+                enemy = blades.GetChild(rand);
             }
             loop++;
 
