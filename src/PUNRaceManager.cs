@@ -60,18 +60,18 @@ public class PUNRaceManager : Photon.PunBehaviour
 
         // The spawn point comes from the room id, so spawnpos needs at least as many entries as
         // players.
-        GameObject blades = PhotonNetwork.Instantiate("Blade_Online", spawnpos[GameInfo.MyPlayerID].position, spawnpos[GameInfo.MyPlayerID].rotation, 0);
-        blades.tag = "Player";
+        GameObject blade = PhotonNetwork.Instantiate("Blade_Online", spawnpos[GameInfo.MyPlayerID].position, spawnpos[GameInfo.MyPlayerID].rotation, 0);
+        blade.tag = "Player";
 
-        blades.GetComponent<BladeController>().player = true;
-        blades.GetComponent<BladeController>().closeup = true;
+        blade.GetComponent<BladeController>().player = true;
+        blade.GetComponent<BladeController>().closeup = true;
 
-        blades.GetComponent<BladeController>().Weight = 8;
-        blades.GetComponent<BladeController>().Attack = 8;
+        blade.GetComponent<BladeController>().Weight = 8;
+        blade.GetComponent<BladeController>().Attack = 8;
 
-        blades.GetComponent<BladeController>().Init();
+        blade.GetComponent<BladeController>().Init();
 
-        SkillController.Instance.player = blades.GetComponent<BladeController>();
+        SkillController.Instance.player = blade.GetComponent<BladeController>();
 
     }
 
